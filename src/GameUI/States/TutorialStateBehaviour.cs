@@ -1,0 +1,46 @@
+using Common;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GameUI.States
+{
+    /// <summary>
+    /// Tutorial overlay shown over gameplay. OK returns to Gameplay without restarting.
+    /// </summary>
+    public class TutorialStateBehaviour : StateBehaviour
+    {
+        public Button okButton;
+        public Animator windowAnimatorToShowOnStart;
+
+        void Awake()
+        {
+            okButton.onClick.AddListener(OnClickOK);
+        }
+
+        public override void StartState()
+        {
+            MonoBehaviourSingleton<BlackBackgroundControllerBehaviour>.get.Show();
+            windowAnimatorToShowOnStart.SetTrigger("Show");
+        }
+
+        public override void UpdateState()
+        {
+        }
+
+        public override void FinishState()
+        {
+            MonoBehaviourSingleton<BlackBackgroundControllerBehaviour>.get.Hide();
+        }
+
+        /// <summary>
+        /// Clicks are only handled while this state is active.
+        /// </summary>
+        void OnClickOK()
+        {
+            if (active)
+            {
+                MonoBehaviourSingleton<StateMachine>.get.ChangeStateTo("Gameplay");
+            }
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Audio;
+using Gameplay.Clays;
+
+namespace Gameplay {
+	public class TimeManagerBehaviour : MonoBehaviourSingleton<TimeManagerBehaviour> {
+
+		/// <summary>
+		/// A higher priority sorts later in the multiplier dictionary.
+		/// </summary>
+		public const int PRIORITY_ANGRY_SLOW_MO = 2;
+		public const int PRIORITY_DEATH_STOP = 3;
+
+		[System.Serializable]
+		public class TimeScaleMultiplierInfo {
+			public float multiplier = 1;
+			public float realTimeDuration = 1;
+			public float realTimeEaseInDuration = .2f;
+			public float realTimeEaseOutDuration = .2f;
+			[Range(0, 1)]
+			public float replacePower = 0;
+
+			[HideInInspector]
+			public uint priority;
+			[HideInInspector]
+			public float currentPriority;
+			[HideInInspector]
+			public float startTime;
+			[HideInInspector]
+			public float currentMultiplier;
+			[HideInInspector]
+			public float currentReplacePower;
+
+			public TimeScaleMultiplierInfo ShallowCopyWithBaseParameters() {
+				TimeScaleMultiplierInfo info = new TimeScaleMultiplierInfo();
+				info.multiplier = multiplier;
+				info.realTimeDuration = realTimeDuration;
+				info.realTimeEaseInDuration = realTimeEaseInDuration;
+				info.realTimeEaseOutDuration = realTimeEaseOutDuration;
+				info.replacePower = replacePower;
+				return info;
+			}
+
+			public void RewindToEaseOut() {
+				// Moves the start back so elapsed time is duration minus ease-out. For example,
+				// duration 1 and ease-out .2 means it started 0.8 s ago.
+				startTime = Time.realtimeSinceStartup - (realTimeDuration - realTimeEaseOutDuration);
+			}
+		}
+
+		private bool paused = false;
+
+		private SortedDictionary<float, TimeScaleMultiplierInfo> timeScaleMultipliersInfos = new SortedDictionary<float, TimeScaleMultiplierInfo> ();
+
+		public bool pause {
+			get { return paused; }
+			set {
+				paused = value;
+
+				if(paused) {						
+					// A tiny nonzero scale instead of 0. Sound pitch is set back to 1 while
+					// paused.
+					Time.timeScale = 0.00000001f;
+					PausableAnimatorBehaviour.PauseAll ();
+					SoundsManagerBehaviour.get.masterPitch = 1;
+				} else {
+					// Unpausing takes the wave's time scale instead of restoring the one from
+					// before the pause.
+					WaveControllerBehaviour.get.RefreshTimeScale ();
+					PausableAnimatorBehaviour.UnpauseAll ();
+				}
+					
+			}
+		}
+
+		public void AddTimeScaleMultiplier(TimeScaleMultiplierInfo info) {
+			info.currentPriority = info.priority;
+			// Equal priorities are made distinct by adding 0.001; two at 2 become 2 and 2.001.
+			// Removal must use currentPriority.
+			while(timeScaleMultipliersInfos.ContainsKey(info.currentPriority)) {
+				info.currentPriority += .001f;
+			}
+			this.timeScaleMultipliersInfos.Add (info.currentPriority, info);
+			info.startTime = Time.realtimeSinceStartup;
+		}
+
+		public void ForceRemoveTimeScaleMultiplier(TimeScaleMultiplierInfo info) {
+			this.timeScaleMultipliersInfos.Remove (info.currentPriority);
+		}
+
+		void Update() {
+			if (paused)
+				return;
+		}
+	}
+}
