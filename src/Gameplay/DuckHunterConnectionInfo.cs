@@ -8,6 +8,10 @@ namespace Gameplay {
 	    /// Debug builds talk to the development server, all other builds to the production one.
 	    /// </summary>
 	    public static string GetHomeURL() {
+		    string envURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		    if (!string.IsNullOrEmpty(envURL)) {
+			    return envURL;
+		    }
 		    string URL = "http://dev.game-server.example/";
 		    string URLprod = "http://prod.game-server.example/";
 		    

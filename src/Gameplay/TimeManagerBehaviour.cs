@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Audio;
 using Gameplay.Clays;
+using Common.Utils;
 
 namespace Gameplay {
 	public class TimeManagerBehaviour : MonoBehaviourSingleton<TimeManagerBehaviour> {
@@ -92,6 +93,26 @@ namespace Gameplay {
 		void Update() {
 			if (paused)
 				return;
+
+			// Multipliers apply in ascending priority, each easing in and out on real time; one is
+			// dropped once its duration has passed. A zero ease duration counts as full weight.
+			float scale = TimeScaleHelper.value;
+			foreach(TimeScaleMultiplierInfo info in new List<TimeScaleMultiplierInfo>(timeScaleMultipliersInfos.Values)) {
+				float elapsed = Time.realtimeSinceStartup - info.startTime;
+				if(elapsed >= info.realTimeDuration) {
+					ForceRemoveTimeScaleMultiplier(info);
+					continue;
+				}
+				float weight = Mathf.Min(1,
+					info.realTimeEaseInDuration > 0 ? elapsed / info.realTimeEaseInDuration : 1,
+					info.realTimeEaseOutDuration > 0 ? (info.realTimeDuration - elapsed) / info.realTimeEaseOutDuration : 1);
+				info.currentMultiplier = Mathf.Lerp(1, info.multiplier, weight);
+				info.currentReplacePower = info.replacePower * weight;
+				// A replacePower of 0 multiplies what the lower priorities made, 1 replaces it.
+				scale = Mathf.Lerp(scale * info.currentMultiplier, info.currentMultiplier, info.currentReplacePower);
+			}
+			Time.timeScale = scale;
+			SoundsManagerBehaviour.get.masterPitch = Mathf.Max(GlobalConfigurationBehaviour.get.audioTimeScaleToPitchMin, scale);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using Gameplay.Player;
 using Gameplay.Clays;
 using GameUI.States;
-using GameUI.Overlays;
 
 namespace Locations {
     public class LocationBehaviour : MonoBehaviour {

@@ -1,0 +1,6 @@
+namespace Common.BehaviourTrees
+{
+    public abstract class Node
+    {
+    }
+}

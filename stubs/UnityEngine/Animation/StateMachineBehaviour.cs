@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine: a script attached to an animator state.
+namespace UnityEngine {
+    public abstract class StateMachineBehaviour : Object {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+        }
+    }
+}
