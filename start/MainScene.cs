@@ -275,11 +275,14 @@ public static class MainScene {
         GameObject g = gameplay.gameObject;
         gameplay.ammoOnSprite = Art("Shell");
         gameplay.hpOnSprite = Art("Heart");
-        GameObject ammo = Ui("Ammo", g, 1000, 60, 280, 40), hp = Ui("HP", g, 160, 660, 240, 40);
+        GameObject bottom = Ui("Bottom", g, 0, 0, 1280, 0), ammo = Ui("Ammo", bottom, 1000, 60, 280, 40);
+        GameObject hp = Ui("HP", g, 160, 660, 240, 40);
         gameplay.ammoUIGameObjects = new Image[7];
-        for (int i = 0; i < 7; i++) (gameplay.ammoUIGameObjects[i] = Ui("Shell " + (i + 1), ammo, i * 40 - 120, 0, 30, 40).AddComponent<Image>()).sprite = gameplay.ammoOnSprite;
+        for (int i = 0; i < 7; i++)
+            (gameplay.ammoUIGameObjects[i] = Ui("Shell " + (i + 1), ammo, i * 40 - 120, 0, 30).AddComponent<Image>()).sprite = gameplay.ammoOnSprite;
         gameplay.hpUIGameObjects = new Image[5];
-        for (int i = 0; i < 5; i++) (gameplay.hpUIGameObjects[i] = Ui("Heart " + (i + 1), hp, i * 48 - 96, 0, 40, 40).AddComponent<Image>()).sprite = gameplay.hpOnSprite;
+        for (int i = 0; i < 5; i++)
+            (gameplay.hpUIGameObjects[i] = Ui("Heart " + (i + 1), hp, i * 48 - 96, 0, 40).AddComponent<Image>()).sprite = gameplay.hpOnSprite;
         gameplay.pointsText = Label("Points", g, 640, 660, "0");
         gameplay.pointsTextAnimator = gameplay.pointsText.gameObject.AddComponent<Animator>();
         gameplay.waveText = Label("Wave", g, 640, 610, "1");
@@ -287,9 +290,10 @@ public static class MainScene {
         gameplay.pauseButton = Btn("Pause", g, 1220, 660);
         gameplay.pauseButton.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 100);
         gameplay.rectsBlockingShooting = new[] { gameplay.pauseButton.GetComponent<RectTransform>() };
-        gameplay.transformsToMoveUpWhenBanner = new[] { ammo.GetComponent<RectTransform>() };
+        gameplay.transformsToMoveUpWhenBanner = new[] { bottom.GetComponent<RectTransform>() }; // moved whole: x too
         gameplay.mainCanvas = mainCanvas;
-        gameplay.popupInfos.Add(new GameplayStateBehaviour.ContextualPopupInfo { popupName = "Reload", sprite = Art("Reload"), duration = 1.5f });
+        gameplay.popupInfos.Add(
+            new GameplayStateBehaviour.ContextualPopupInfo { popupName = "Reload", sprite = Art("Reload"), duration = 1.5f });
         gameplay.popupImage = Ui("Popup", g, 640, 360, 300, 100).AddComponent<Image>();
         var popup = new AnimatorController();
         AnimatorState hidden = popup.AddState("Hidden"), shown = popup.AddState("Shown");

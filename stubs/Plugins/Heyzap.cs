@@ -10,7 +10,7 @@ namespace Heyzap {
         internal static FullScreenAd lastShown; // clickable once, by SimulateClick
 
         public static void Start(string publisherId, int flags) { started = true; }
-        public static bool OnBackPressed() { return false; }
+        public static bool OnBackPressed() { Log("back pressed: no ad to close"); return false; }
         public static void ShowMediationTestSuite() { Log("mediation test suite opened"); }
 
         // For the start's simulated user only: clicks the banner if shown, else the last full-screen ad.
