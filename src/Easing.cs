@@ -83,9 +83,8 @@ public static class Easing
     }
     private static float easeOutExpo(float current, float length)
     {
-        float time = current / length - 1;
-        // At the end this returns exactly 1; at the start it returns 1 - 1024, which is not
-        // clamped.
+        float time = current / length;
+        // Never exactly 1 at the end: at current = length this returns 1 - 2^-10, about 0.999.
         return -Mathf.Pow(2, -10 * time) + 1;
     }
 }

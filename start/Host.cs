@@ -15,7 +15,6 @@ public static class Host {
     // location: the name of a location scene to open alone (it loads mainScene itself), or null for a launch.
     public static void Setup(bool developer, string location, string prefsFile) {
         Engine.Reset();
-        Heyzap.HeyzapAds.ResetForTests(); // the ad plug-in's own state, as a fresh process has it
         Engine.SetScreen(1280, 720);
         MainScene.SetLayers();
         if (prefsFile != null) Engine.OpenPrefs(prefsFile);

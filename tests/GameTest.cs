@@ -37,6 +37,7 @@ public abstract class GameTest : IDisposable {
         SessionInfo.Clear();
         TimeScaleHelper.value = 1;
         GameInput.get.ClearCurrentHold();
+        Heyzap.HeyzapAds.ResetForTests();
         UnityEngine.Random.InitState(1);
     }
 
@@ -57,7 +58,8 @@ public abstract class GameTest : IDisposable {
 
     protected string Log { get { return output.ToString(); } }
 
-    protected static bool ServerLogged(string line) {
-        lock (serverLog) return serverLog.Contains(line);
+    // Lines as "stats <game> <event> (count N)"; the count runs over the whole test run.
+    protected static bool ServerLogged(string start) {
+        lock (serverLog) return serverLog.Exists(l => l.StartsWith(start));
     }
 }

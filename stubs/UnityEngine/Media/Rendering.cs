@@ -39,6 +39,7 @@ namespace UnityEngine {
         public Vector2 GetTextureScale(string name) => Get("scale:", name, new Vector2(1, 1));
         public void SetFloat(string name, float value) => values["float:" + name] = value;
         public void SetVector(string name, Vector4 value) => values["vector:" + name] = value;
+        public Vector4 GetVector(string name) => Get("vector:", name, new Vector4(0, 0, 0, 0));
         public void SetColor(string name, Color value) => values["color:" + name] = value;
     }
 
