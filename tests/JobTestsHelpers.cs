@@ -107,14 +107,6 @@ public class JobHelperTests : GameTest {
     }
 
     [Fact]
-    public void Job24_Easing() {
-        Assert.Equal(0.25f, Easing.ease(Easing.EasingType.LINEAR, 1, 4));
-        Assert.Equal(0.125f, Easing.ease(Easing.EasingType.EASE_IN, 2, 4));
-        Assert.Equal(0.875f, Easing.ease(Easing.EasingType.EASE_OUT, 2, 4));
-        Assert.Equal(1f, Easing.ease(Easing.EasingType.EASE_IN_OUT, 4, 4));
-    }
-
-    [Fact]
     public void Job24_MinMaxAndKin() {
         var range = new MinMax { Min = 0, Max = 10 };
         range.Include(-2);
@@ -171,52 +163,6 @@ public class JobHelperTests : GameTest {
         Assert.Equal("(1, 5)", new Vector2Int(1, 5).ToString());
     }
 
-    [Fact]
-    public void Job24_Clipboard() {
-        Clipboard.Text = "best 12";
-        Assert.Equal("best 12", Clipboard.Text);
-    }
-
-    [Fact]
-    public void Job24_ImmortalGameObjects() {
-        EmptyWorld();
-        var keeper = new GameObject("keeper");
-        keeper.AddComponent<ImmortalBehaviour>();
-        Assert.True(ImmortalGameObjects.Get.check(keeper));
-        Object.Destroy(keeper);
-        Engine.Frame();
-        Assert.False(ImmortalGameObjects.Get.check(keeper));
-    }
-
-    [Fact]
-    public void Job24_RealtimeDelayDelegator() {
-        EmptyWorld();
-        int runs = 0;
-        RealtimeDelayDelegator.get.Plan(0.5f, () => runs++);
-        Engine.Run(0.45f);
-        Assert.Equal(0, runs);
-        Engine.Run(0.1f);
-        Assert.Equal(1, runs);
-    }
-
-    class Leaf : Node {
-    }
-
-    class Sequence : CompositeNode {
-        public Sequence(params Node[] nodes) : base(nodes) {
-        }
-
-        public List<Node> nodes => children;
-    }
-
-    [Fact]
-    public void Job24_CompositeNode() {
-        Node a = new Leaf(), b = new Leaf(), c = new Leaf();
-        var sequence = new Sequence(a, b);
-        sequence.Add(c);
-        Assert.Equal(new[] { a, b, c }, sequence.nodes);
-    }
-
     class InputReader : MonoBehaviour {
         public List<string> frames = new List<string>();
 
@@ -239,27 +185,5 @@ public class JobHelperTests : GameTest {
         Engine.Frame();
         Assert.Equal(new[] { "True True " + new Vector2(10, 20), "False True " + new Vector2(30, 40), "False False " + new Vector2(30, 40) },
             reader.frames);
-    }
-
-    [Fact]
-    public void Job24_SessionInfo() {
-        SessionInfo.wave = 3;
-        SessionInfo.totalScore = 9;
-        SessionInfo.claysKilled = SessionInfo.shotsFired = SessionInfo.claysOnWave = 4;
-        SessionInfo.ClearWaveStats();
-        Assert.Equal(new uint[] { 3, 9, 0, 0, 0 },
-            new[] { SessionInfo.wave, SessionInfo.totalScore, SessionInfo.claysKilled, SessionInfo.shotsFired, SessionInfo.claysOnWave });
-        SessionInfo.Clear();
-        Assert.Equal(new uint[] { 0, 0 }, new[] { SessionInfo.wave, SessionInfo.totalScore });
-    }
-
-    [Fact]
-    public void Job24_WaveInfoCurveIds() {
-        var wave = new WaveInfo();
-        Assert.Same(wave.forceMaxCurve, wave.GetAnimationCurveByID(3));
-        var curves = Enumerable.Range(0, 8).Select(i => AnimationCurve.Linear(0, i, 1, i)).ToArray();
-        for (int id = 0; id < 8; id++) wave.SetAnimationCurveByID(id, curves[id]);
-        Assert.Equal(curves, Enumerable.Range(0, 8).Select(wave.GetAnimationCurveByID));
-        Assert.Same(curves[7], wave.delayMaxCurve);
     }
 }

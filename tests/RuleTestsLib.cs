@@ -47,6 +47,8 @@ public class RuleLibTests : GameTest {
         }
         Near(1 / 1024.0, e(Easing.EasingType.EASE_IN_EXPO, 0), 1e-6);
         Near(1, e(Easing.EasingType.EASE_IN_EXPO, 1));
+        Near(0, e(Easing.EasingType.EASE_OUT_EXPO, 0));
+        Near(1 - 1 / 1024.0, e(Easing.EasingType.EASE_OUT_EXPO, 1), 1e-6);
     }
 
     [Fact]
@@ -444,9 +446,10 @@ public class RuleLibTests : GameTest {
         Near(0.25, safe.settings.GetFloat("ad.pause.probability"));
         Assert.Equal(4, safe.settings.GetInt("ad.game.over.minsessions")); // 2.5 is no int
         Near(0.5, safe.settings.GetFloat("ad.game.over.probability"));
-        File.Delete(settingsFile); // the next answer brings no settings
+        File.Delete(settingsFile); // the next download fails
         safe.StartDownloadFromServer(model);
         Engine.Frame();
         Near(0.25, safe.settings.GetFloat("ad.pause.probability"));
+        Assert.Contains("[warning] Settings download", Log);
     }
 }

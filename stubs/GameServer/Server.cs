@@ -32,7 +32,8 @@ namespace GameServer {
                 try { context = l.GetContext(); } catch (Exception) { return; }   // closed
                 try { Handle(context); } catch (Exception e) {
                     Console.Error.WriteLine("error " + e.Message);
-                    context.Response.Abort();
+                    context.Response.StatusCode = 500;
+                    context.Response.Close();
                 }
             }
         }
