@@ -310,6 +310,9 @@ public class JobTests : GameTest {
         Engine.Run(0.2f);
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(1, SoundsManagerBehaviour.get.masterPitch);
+        var next = new TimeManagerBehaviour.TimeScaleMultiplierInfo();
+        TimeManagerBehaviour.get.AddTimeScaleMultiplier(next);
+        Assert.Equal(0, next.currentPriority); // the ended one is gone, so no priority is taken
     }
 
     [Fact]
