@@ -18,11 +18,6 @@ namespace UnityEngine {
         public void ResetTrigger(string name) { parameters[name] = 0; triggers.Add(name); }
         public void SetInteger(string name, int value) { parameters[name] = value; }
 
-        public int GetInteger(string name) {
-            float v;
-            return parameters.TryGetValue(name, out v) ? (int)v : 0;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
             return new AnimatorStateInfo { name = state != null ? state.name : null };
         }
@@ -61,11 +56,8 @@ namespace UnityEngine {
             parameters.TryGetValue(c.parameter, out v);
             switch (c.mode) {
                 case AnimatorConditionMode.If: return v != 0;
-                case AnimatorConditionMode.IfNot: return v == 0;
                 case AnimatorConditionMode.Greater: return v > c.threshold;
-                case AnimatorConditionMode.Less: return v < c.threshold;
-                case AnimatorConditionMode.Equals: return v == c.threshold;
-                default: return v != c.threshold;
+                default: return v < c.threshold;
             }
         }
 

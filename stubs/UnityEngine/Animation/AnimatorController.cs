@@ -30,7 +30,7 @@ namespace UnityEngine {
         public List<AnimationEvent> events = new List<AnimationEvent>();
     }
 
-    public enum AnimatorConditionMode { If, IfNot, Greater, Less, Equals, NotEqual }
+    public enum AnimatorConditionMode { If, Greater, Less }
 
     public struct AnimatorCondition {
         public AnimatorConditionMode mode;

@@ -61,15 +61,10 @@ namespace UnityEngine {
         static void Defaults() {
             Array.Clear(layers);
             layers[0] = "Default";
-            layers[1] = "TransparentFX";
             layers[2] = "Ignore Raycast";
-            layers[4] = "Water";
             layers[5] = "UI";
             width = 1280;
             height = 720;
-            Screen.orientation = 0;
-            Screen.autorotateToPortrait = Screen.autorotateToPortraitUpsideDown = true;
-            Screen.autorotateToLandscapeLeft = Screen.autorotateToLandscapeRight = true;
         }
 
         public static void SetLayer(int index, string name) => layers[index] = name;

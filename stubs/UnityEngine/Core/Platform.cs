@@ -56,11 +56,12 @@ namespace UnityEngine {
     public static class Screen {
         public static int width => Engine.width;
         public static int height => Engine.height;
-        public static ScreenOrientation orientation { get; set; }
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
+        // Set by the game, read by nothing here.
+        public static ScreenOrientation orientation { set { } }
+        public static bool autorotateToPortrait { set { } }
+        public static bool autorotateToPortraitUpsideDown { set { } }
+        public static bool autorotateToLandscapeLeft { set { } }
+        public static bool autorotateToLandscapeRight { set { } }
     }
 
     public enum ScreenOrientation { AutoRotation = 5 }

@@ -36,7 +36,6 @@ namespace UnityEngine {
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // Keeping the world pose keeps position and rotation exactly and the scale as far as axes allow.

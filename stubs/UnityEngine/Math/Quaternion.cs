@@ -2,6 +2,7 @@
 using System;
 
 namespace UnityEngine {
+#pragma warning disable CS0660, CS0661 // == is Unity's near-equality; Equals stays the default
     public struct Quaternion {
         public float x, y, z, w;
 
@@ -124,7 +125,5 @@ namespace UnityEngine {
         // As Unity: equal when they describe (nearly) the same rotation with the same sign.
         public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-        public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
     }
 }

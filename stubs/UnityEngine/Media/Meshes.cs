@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering {
-    public enum ShadowCastingMode { Off, On }
+    public enum ShadowCastingMode { On = 1 }
 }
 
 namespace UnityEngine {
@@ -15,10 +15,7 @@ namespace UnityEngine {
     public class Mesh : Object {
         Vector3[] points = new Vector3[0];
 
-        public Vector3[] vertices {
-            get => (Vector3[])points.Clone();
-            set => points = (Vector3[])value.Clone();
-        }
+        public Vector3[] vertices { set => points = (Vector3[])value.Clone(); }
 
         public int vertexCount => points.Length;
         public bool isReadable => true;
@@ -43,7 +40,6 @@ namespace UnityEngine {
     }
 
     public class Renderer : Component {
-        public bool enabled = true;
         public Material sharedMaterial;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
 

@@ -15,46 +15,25 @@ namespace UnityEngine {
         public static void LogError(object message) => Console.WriteLine("[error] " + message);
     }
 
-    // Kept in memory; once the host names a file (Open), loaded from it and rewritten on every Set and Save,
-    // one `key<TAB>int|float|string<TAB>value` line per key.
+    // Kept in memory; once the host names a file (Open), loaded from it and rewritten on every Set,
+    // one `key<TAB>value` line per key.
     public static class PlayerPrefs {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static readonly Dictionary<string, int> values = new Dictionary<string, int>();
         static string path;
 
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
-        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out int v) ? v : defaultValue;
 
-        public static void Save() {
-            if (path != null)
-                File.WriteAllLines(path, values.Select(kv => kv.Key + "\t" + kv.Value switch {
-                    int i => "int\t" + i.ToString(CultureInfo.InvariantCulture),
-                    float f => "float\t" + f.ToString("R", CultureInfo.InvariantCulture),
-                    var s => "string\t" + s
-                }));
-        }
-
-        static T Get<T>(string key, T fallback) => values.TryGetValue(key, out var v) && v is T t ? t : fallback;
-
-        static void Set(string key, object value) {
+        public static void SetInt(string key, int value) {
             values[key] = value;
-            Save();
+            if (path != null) File.WriteAllLines(path, values.Select(kv => kv.Key + "\t" + kv.Value.ToString(CultureInfo.InvariantCulture)));
         }
 
         internal static void Open(string file) {
             path = file;
             if (!File.Exists(file)) return;
             foreach (var line in File.ReadAllLines(file)) {
-                var parts = line.Split('\t', 3);
-                if (parts.Length < 3) continue;
-                var inv = CultureInfo.InvariantCulture;
-                if (parts[1] == "int" && int.TryParse(parts[2], NumberStyles.Integer, inv, out var i)) values[parts[0]] = i;
-                else if (parts[1] == "float" && float.TryParse(parts[2], NumberStyles.Float, inv, out var f)) values[parts[0]] = f;
-                else if (parts[1] == "string") values[parts[0]] = parts[2];
+                var parts = line.Split('\t');
+                if (parts.Length == 2 && int.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) values[parts[0]] = i;
             }
         }
 

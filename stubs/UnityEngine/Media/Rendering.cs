@@ -24,10 +24,7 @@ namespace UnityEngine {
             this.shader = shader;
         }
 
-        public Texture mainTexture {
-            get => GetTexture("_MainTex");
-            set => SetTexture("_MainTex", value);
-        }
+        public Texture mainTexture { set => SetTexture("_MainTex", value); }
 
         T Get<T>(string kind, string name, T fallback) => values.TryGetValue(kind + name, out var v) ? (T)v : fallback;
 

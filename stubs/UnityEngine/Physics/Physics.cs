@@ -6,9 +6,6 @@ namespace UnityEngine {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-        static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
-        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
-
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) {
             return Cast(origin, direction, maxDistance, DefaultRaycastLayers).Count > 0;
         }
@@ -35,12 +32,11 @@ namespace UnityEngine {
             return First(Cast(start, d, d.magnitude, layerMask), out hitInfo);
         }
 
+        // Only collisions ignore these, not ray casts; with no collision response here they change nothing.
         public static void IgnoreCollision(Collider collider1, Collider collider2) {
-            ignoredPairs.Add((collider1, collider2));
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2) {
-            ignoredLayers.Add((layer1, layer2));
         }
 
         static bool First(List<RaycastHit> hits, out RaycastHit hit) {
@@ -69,8 +65,6 @@ namespace UnityEngine {
         }
 
         internal static void ResetState() {
-            ignoredPairs.Clear();
-            ignoredLayers.Clear();
             gravity = new Vector3(0, -9.81f, 0);
         }
     }

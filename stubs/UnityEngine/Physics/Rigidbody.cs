@@ -8,7 +8,7 @@ namespace UnityEngine {
         Vector3 m_Velocity, m_AngularVelocity, m_Force;
 
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
+        public Vector3 angularVelocity { set { m_AngularVelocity = value; } }
 
         // ForceMode.Force: applied over the next physics step.
         public void AddForce(Vector3 force) { m_Force = m_Force + force; }
