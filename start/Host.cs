@@ -38,8 +38,6 @@ public static class Host {
         switch (words[0]) {
             case "look":
                 return Look();
-            case "quit" when words.Length == 1: // the caller ends the loop
-                return null;
             case "wait" when words.Length == 2 && Number(words[1], out seconds) && seconds >= 0:
                 Engine.Run(seconds);
                 return null;

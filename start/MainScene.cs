@@ -32,7 +32,6 @@ public static class MainScene {
         Engine.MakePrefab(explosion);
         foreach (string name in locations) {
             GameObject location = Location(name);
-            Engine.MakePrefab(location);
             Engine.RegisterResource("Locations/" + name + "/prefab", location);
         }
 

@@ -33,7 +33,9 @@ public abstract class GameTest : IDisposable {
         File.Copy(Path.Combine(AppContext.BaseDirectory, "settings.txt"), settingsFile, true);
         lock (serverLog) serverLog.Clear();
         Console.SetOut(output);
-        // What a new process has: statics of the game back to their start.
+        // What a new process has: an empty world with the project's layers, and statics of the game back to their start.
+        UnityEngine.Engine.Reset();
+        MainScene.SetLayers();
         SessionInfo.Clear();
         TimeScaleHelper.value = 1;
         GameInput.get.ClearCurrentHold();
@@ -57,6 +59,12 @@ public abstract class GameTest : IDisposable {
     }
 
     protected string Log { get { return output.ToString(); } }
+
+    // Frames until done holds, for at most that many seconds.
+    protected static bool Until(Func<bool> done, float seconds = 40) {
+        for (float t = 0; t < seconds && !done(); t += UnityEngine.Engine.frameTime) UnityEngine.Engine.Frame();
+        return done();
+    }
 
     // Lines as "stats <game> <event> (count N)"; the count runs over the whole test run.
     protected static bool ServerLogged(string start) {

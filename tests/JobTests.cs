@@ -22,11 +22,6 @@ public class JobTests : GameTest {
     static int Lit(Image[] icons) => icons.Count(i => i.enabled && i.color.a > 0);
     static string Location => UnityEngine.Object.FindObjectOfType<LocationBehaviour>().locationName;
 
-    static bool Until(Func<bool> done, float seconds = 40) {
-        for (float t = 0; t < seconds && !done(); t += Engine.frameTime) Engine.Frame();
-        return done();
-    }
-
     static void ToGameplay() {
         Launch();
         Do("wait 0.1", "click Start", "click OK");

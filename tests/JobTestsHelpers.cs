@@ -10,11 +10,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class JobHelperTests : GameTest {
-    static void EmptyWorld() {
-        Engine.Reset();
-        MainScene.SetLayers();
-    }
-
     static GameObject Part(Component parent, string name, Material material, float x, float z) {
         var go = new GameObject(name) { isStatic = true };
         go.transform.SetParent(parent.transform, false);
@@ -26,7 +21,6 @@ public class JobHelperTests : GameTest {
 
     [Fact]
     public void Job22_TheOptimizerCombinesMeshesPerMaterialAndZone() {
-        EmptyWorld();
         var location = new GameObject("Location").AddComponent<LocationBehaviour>();
         Material a = new Material(null), b = new Material(null);
         GameObject a1 = Part(location, "a1", a, -5, -5), a2 = Part(location, "a2", a, -4, -6), a3 = Part(location, "a3", a, -3, -3);
@@ -104,6 +98,17 @@ public class JobHelperTests : GameTest {
         Engine.Frame();
         Assert.Equal(new Vector4(-50, -10, 0.01f, 0.05f), material.GetVector("_ControlOffsetScale"));
         Assert.Equal(new Vector4(6, 6, 2, 2), material.GetVector("_Splat01Scale"));
+
+        var layer = new GameObject("layer").AddComponent<RectTransform>();
+        var gyro = layer.gameObject.AddComponent<GyroLayersAnimator>();
+        gyro.layers = new[] { new GyroLayersAnimator.LayerInfo { transform = layer, moveMultiplier = 10 } };
+        Engine.gyroGravity = new Vector3(0, -1, 0);
+        Engine.Run(0.1f);
+        Assert.True(gyro == null); // the gyro layers are off: the animator takes itself away at Start
+        Vector2 left = layer.anchoredPosition; // where its one fixed step, if any, put it
+        Engine.gyroGravity = new Vector3(1, 0, 0);
+        Engine.Run(0.1f);
+        Assert.Equal(left, layer.anchoredPosition);
     }
 
     [Fact]
@@ -142,7 +147,6 @@ public class JobHelperTests : GameTest {
 
     [Fact]
     public void Job24_PhysicsUtils() {
-        EmptyWorld();
         var clay = new GameObject("clay");
         new GameObject("hitbox").transform.SetParent(clay.transform, false);
         PhysicsUtils.recursivelySetLayer("clay", clay, PhysicsUtils.layerAnimal);
@@ -174,7 +178,6 @@ public class JobHelperTests : GameTest {
 
     [Fact]
     public void Job24_GameInput() {
-        EmptyWorld();
         var reader = new GameObject("input").AddComponent<InputReader>();
         Engine.mousePosition = new Vector3(10, 20, 0);
         Engine.mouseHeld = true;

@@ -166,8 +166,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void PhysicsUtilsMasksAndTurnDirection() {
-        Engine.Reset();
-        MainScene.SetLayers();
         // The layer indices are cached per process; look them up again from the names set here.
         typeof(PhysicsUtils).GetField("m_layersInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         BoxCollider Box(string layer, float x, float y, float z, float sx = 2, float sy = 1, float sz = 2) {
@@ -250,7 +248,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void ImmortalRegistryFollowsTheBehavioursLifetime() {
-        Engine.Reset();
         var go = new GameObject("keeper");
         go.AddComponent<ImmortalBehaviour>();
         Assert.True(ImmortalGameObjects.Get.check(go));
@@ -298,7 +295,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void SoundPitchSpreadsAroundOneAndFinishedSourcesAreReused() {
-        Engine.Reset();
         SoundsManagerBehaviour s = Sounds();
         var config = new SoundConfig { clip = AudioClip.Create("c", 22050, 1, 44100, false), mixerGroupName = "Master", randomizePitch = 0.2f };
         for (int i = 0; i < 100; i++) s.PlaySound(config);
@@ -319,7 +315,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void EqualTimePrioritiesAreMadeDistinctAndRemovedByCurrentPriority() {
-        Engine.Reset();
         Sounds();
         var tm = new GameObject("Time").AddComponent<TimeManagerBehaviour>();
         TimeManagerBehaviour.TimeScaleMultiplierInfo Info(float m) => new TimeManagerBehaviour.TimeScaleMultiplierInfo {
@@ -339,7 +334,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void DelayedActionsRunOnceOnRealTime() {
-        Engine.Reset();
         var d = new GameObject("Delays").AddComponent<RealtimeDelayDelegator>();
         Time.timeScale = 0.1f;
         int a = 0, b = 0;
@@ -355,7 +349,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void ParticlesOfAnUnknownNameAreNotSpawned() {
-        Engine.Reset();
         var fx = new GameObject("explosion");
         fx.AddComponent<ParticleSystem>();
         Engine.MakePrefab(fx);
@@ -372,7 +365,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void PauseResumesOnlyTheAnimatorsItPaused() {
-        Engine.Reset();
         Animator Make(string name) {
             var go = new GameObject(name);
             var an = go.AddComponent<Animator>();
@@ -400,8 +392,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void AdsNeedMoreSessionsThanTheMinimumAndABannerErrorIsRetriedOnce() {
-        Engine.Reset();
-        HeyzapAds.ResetForTests();
         File.WriteAllText(settingsFile, "ad.pause.probability=1\nad.pause.minsessions=1\n");
         HeyzapHelper.Initialize(); // session 1
         var model = DuckHunterModel.get;
@@ -425,7 +415,6 @@ public class RuleLibTests : GameTest {
 
     [Fact]
     public void SettingsKeepDefaultsForBadLinesUnknownIdsAndFailedDownloads() {
-        Engine.Reset();
         File.WriteAllText(settingsFile, "ad.pause.probability=0.25\nad.pause.minsessions = 3 \nad.game.over.minsessions=2.5\n" +
             "ad.game.over.probability=lots\nad.gameplay.probability\nunknown.key=4\n");
         var model = DuckHunterModel.get;

@@ -96,7 +96,7 @@ public class RuleSceneTests : GameTest {
             Assert.Equal(expected, TimeScaleHelper.value, 4);
         }
         SpawnersControllerBehaviour s = SpawnersControllerBehaviour.get;
-        for (int n = 0; !s.isSpawning && n < 600; n++) Engine.Frame(); // the first series starts
+        Assert.True(Until(() => s.isSpawning, 10)); // the first series starts
         Assert.Equal(880, s.forceMin, 2); // 800 * (1 + 5% * 2 loops)
         Assert.Equal(0.5f, s.delayMin, 4); // 0.6 - 0.05 * 2 loops
         Assert.Equal(2, waves.seriesSize);
@@ -217,7 +217,8 @@ public class RuleSceneTests : GameTest {
         Assert.False(loader.Reload());
 
         // An unknown name is not remembered: once a prefab has that name, it loads.
-        try { loader.SetWeaponWithName("Rifle"); } catch (NullReferenceException) { } // see the report: unguarded null
+        // SetWeaponWithName goes on with the null that GetWeapon answers for an unknown name.
+        Assert.Throws<NullReferenceException>(() => loader.SetWeaponWithName("Rifle"));
         Assert.Contains("Could not load weapon prefab with name: Rifle", Log);
         loader.weaponPrefabs[0].GetComponent<WeaponBehaviour>().weaponName = "Rifle";
         loader.SetWeaponWithName("Rifle");

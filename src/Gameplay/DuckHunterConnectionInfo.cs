@@ -8,6 +8,7 @@ namespace Gameplay {
 	    /// Debug builds talk to the development server, all other builds to the production one.
 	    /// </summary>
 	    public static string GetHomeURL() {
+		    // A server named by GAME_SERVER_URL (for example one on this machine) comes before both.
 		    string envURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		    if (!string.IsNullOrEmpty(envURL)) {
 			    return envURL;

@@ -1,4 +1,4 @@
-// Stand-in for the game's settings and stats server: usage `GameServer <port> [settingsFile]` (or `--port N`).
+// Stand-in for the game's settings and stats server: usage `GameServer <port> [settingsFile]`.
 using System;
 using System.IO;
 using System.Threading;
@@ -9,8 +9,7 @@ namespace GameServer {
             int port = -1;
             string settings = Path.Combine(AppContext.BaseDirectory, "settings.txt");
             for (int i = 0; i < args.Length; i++) {
-                if (args[i] == "--port" && i + 1 < args.Length) port = int.Parse(args[++i]);
-                else if (port < 0) port = int.Parse(args[i]);
+                if (port < 0) port = int.Parse(args[i]);
                 else settings = args[i];
             }
             if (port < 0) {

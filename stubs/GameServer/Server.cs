@@ -39,7 +39,7 @@ namespace GameServer {
         }
 
         // GET /<game>/settings?version=N -> settings text; GET /<game>/stats?event=NAME -> ok; else 404
-        public void Handle(HttpListenerContext context) {
+        void Handle(HttpListenerContext context) {
             HttpListenerRequest request = context.Request;
             string[] path = request.Url.AbsolutePath.Trim('/').Split('/');
             string kind = request.HttpMethod == "GET" && path.Length == 2 ? path[1] : "";

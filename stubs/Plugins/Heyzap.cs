@@ -7,30 +7,22 @@ namespace Heyzap {
         public const int FLAG_NO_OPTIONS = 0;
         public static bool noFill;              // tests only: fetches fail, banners answer "error"
         internal static bool started;
-        internal static FullScreenAd lastShown; // clickable once, by SimulateClick
 
         public static void Start(string publisherId, int flags) { started = true; }
         public static bool OnBackPressed() { Log("back pressed: no ad to close"); return false; }
         public static void ShowMediationTestSuite() { Log("mediation test suite opened"); }
 
-        // For the start's simulated user only: clicks the banner if shown, else the last full-screen ad.
+        // For the start's simulated user only: clicks the banner if shown. A full-screen ad closes as soon as it
+        // is shown here, so it is never on screen to be clicked.
         public static bool SimulateClick() {
-            if (HZBannerAd.shown) {
-                Log("click banner");
-                HZBannerAd.Tell("click");
-                return true;
-            }
-            FullScreenAd ad = lastShown;
-            if (ad == null) return false;
-            lastShown = null;
-            Log("click " + ad.format);
-            ad.Tell("click", ad.lastTag);
+            if (!HZBannerAd.shown) return false;
+            Log("click banner");
+            HZBannerAd.Tell("click");
             return true;
         }
 
         public static void ResetForTests() {
             started = noFill = HZBannerAd.shown = false;
-            lastShown = null;
             HZInterstitialAd.ad = new FullScreenAd("interstitial");
             HZVideoAd.ad = new FullScreenAd("video");
             HZBannerAd.SetDisplayListener(null);
@@ -42,7 +34,6 @@ namespace Heyzap {
     internal class FullScreenAd {
         public readonly string format;
         public bool available;
-        public string lastTag;
         public Action<string, string> listener;
         public FullScreenAd(string format) { this.format = format; }
 
@@ -66,8 +57,6 @@ namespace Heyzap {
                 return;
             }
             HeyzapAds.Log(format + " shown tag=" + options.Tag);
-            lastTag = options.Tag;
-            HeyzapAds.lastShown = this;
             Tell("show", options.Tag);
             Tell("hide", options.Tag);
         }

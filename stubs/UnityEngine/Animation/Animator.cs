@@ -26,8 +26,17 @@ namespace UnityEngine {
 
         internal static void UpdateAll(float dt) {
             foreach (Animator a in FindObjectsOfType<Animator>())
-                if (a.enabled && a.gameObject.activeInHierarchy && a.runtimeAnimatorController is AnimatorController c)
+                if (a.enabled && a.runtimeAnimatorController is AnimatorController c)
                     a.Advance(c, dt);
+        }
+
+        // Turned off with its GameObject it starts over, from the default state with default parameters, as
+        // Unity's does; disabling the component alone (a pause) keeps where it was.
+        internal override void Sync() {
+            if (gameObject.activeInHierarchy) return;
+            state = null;
+            parameters.Clear();
+            triggers.Clear();
         }
 
         void Advance(AnimatorController c, float dt) {

@@ -30,11 +30,10 @@ namespace UnityEngine {
 
         static Engine() { Defaults(); }
 
+        // As a scene unload: every object gets OnDisable and OnDestroy, then is gone.
         public static void Reset() {
-            foreach (GameObject go in objects) {
-                go.destroyed = true;
-                foreach (Component c in go.components) c.destroyed = true;
-            }
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && go.transform.parent is null) Kill(go);
             objects.Clear();
             pending.Clear();
             building = frame = 0;
@@ -52,7 +51,6 @@ namespace UnityEngine {
             mousePosition = gyroGravity = Vector3.zero;
             mouseHeld = held = mouseDown = mouseUp = false;
             Defaults();
-            Physics.ResetState();
             PlayerPrefs.ResetState();
             Social.ResetState();
             AudioListener.volume = 1;

@@ -106,7 +106,7 @@ namespace UnityEngine {
     }
 
     // The canvas is screen-space, so world positions are screen pixels; anchoredPosition is simply the x and y
-    // of the local position (anchors at the parent's pivot), and rect is centred on the pivot.
+    // of the local position (anchors at the parent's pivot), and rect has the pivot at its local origin.
     public class RectTransform : Transform {
         public Vector2 sizeDelta;
         public Vector2 pivot = new Vector2(0.5f, 0.5f);

@@ -79,7 +79,7 @@ namespace UnityEngine {
         internal static void ResetState() => best.Clear();
     }
 
-    // The GET runs to its end in the constructor, so runs repeat; a coroutine yielding it goes on at once.
+    // The GET runs to its end in the constructor, so runs repeat; a coroutine yielding it goes on in the next frame.
     public class WWW : CustomYieldInstruction {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 

@@ -10,7 +10,7 @@ namespace UnityEngine {
         public static Camera main {
             get {
                 foreach (Camera c in FindObjectsOfType<Camera>())
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera") return c;
+                    if (c.enabled && c.gameObject.tag == "MainCamera") return c;
                 return null;
             }
         }

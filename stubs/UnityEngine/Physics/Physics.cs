@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public static class Physics {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        public static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) {
             return Cast(origin, direction, maxDistance, DefaultRaycastLayers).Count > 0;
@@ -51,7 +51,7 @@ namespace UnityEngine {
             if (len == 0) return hits;
             Vector3 dir = direction / len;
             foreach (Collider c in Object.FindObjectsOfType<Collider>()) {
-                if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 RaycastHit hit;
                 if (c.Intersect(origin, dir, maxDistance, out hit)) hits.Add(hit);
             }
@@ -61,11 +61,7 @@ namespace UnityEngine {
 
         internal static void Step(float dt) {
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
-                if (!rb.isKinematic && rb.gameObject.activeInHierarchy) rb.Integrate(dt);
-        }
-
-        internal static void ResetState() {
-            gravity = new Vector3(0, -9.81f, 0);
+                if (!rb.isKinematic) rb.Integrate(dt);
         }
     }
 }
