@@ -126,6 +126,7 @@ public static class PhysicsUtils
 
     public static void recursivelySetLayerPlayerOnTop(string name, GameObject go)
     {
+        initializeLayers();
         go.layer = m_layerPlayerOnTop;
         foreach (Transform child in go.transform)
             recursivelySetLayer(name, child.gameObject, m_layerPlayerOnTop);
@@ -133,6 +134,7 @@ public static class PhysicsUtils
 
     public static void recursivelySetLayerPlayerOnTopAmmo(string name, GameObject go)
     {
+        initializeLayers();
         go.layer = m_layerPlayerOnTopAmmo;
         foreach (Transform child in go.transform)
             recursivelySetLayer(name, child.gameObject, m_layerPlayerOnTopAmmo);
@@ -140,6 +142,7 @@ public static class PhysicsUtils
 
     public static void recursivelySetLayerAnimal(string name, GameObject go)
     {
+        initializeLayers();
         go.layer = m_layerAnimal;
         foreach (Transform child in go.transform)
             recursivelySetLayer(name, child.gameObject, m_layerAnimal);

@@ -25,8 +25,9 @@ public class RealtimeDelayDelegator : MonoBehaviourSingleton<RealtimeDelayDelega
     }
 
     /// <summary>
-    /// An action is removed after it runs, so it runs only once even though OnGUI can be called
-    /// several times per frame. The index advances only when nothing was removed.
+    /// An action is removed before it runs, so it runs only once even though OnGUI can be called
+    /// several times per frame, and once even when it throws. The index advances only when nothing
+    /// was removed.
     /// </summary>
     private void OnGUI()
     {
@@ -36,8 +37,8 @@ public class RealtimeDelayDelegator : MonoBehaviourSingleton<RealtimeDelayDelega
             PlannedAction action = plannedActions[i];
             if (Time.realtimeSinceStartup > action.executionTime)
             {
-                action.action.Invoke();
                 plannedActions.RemoveAt(i);
+                action.action.Invoke();
             }
             else
             {

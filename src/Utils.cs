@@ -330,7 +330,7 @@ public static class Utils
         string text = string.Empty;
         if (optional.HasValue)
         {
-            text += optional.Value + " ";
+            text += name + ": " + optional.Value + " ";
         }
         return text;
     }

@@ -116,6 +116,9 @@ public class JobTests : GameTest {
         Assert.Equal(6u, Gun.currentAmmo);
         Assert.Equal(1u, SessionInfo.shotsFired);
         Assert.Equal("Gameplay", State);
+        GameObject.Find("FakeWall").SetActive(false); // an aim ray that misses the wall still shoots
+        ShootAClay();
+        Assert.Equal(2u, SessionInfo.totalScore);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // One short test a job (../shared/JOBS.md, issue 7), jobs 22-24: small objects of their own, or the scene where it is natural.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Common.BehaviourTrees;
 using Gameplay;
 using GameUI;
@@ -72,6 +73,7 @@ public class JobHelperTests : GameTest {
         box.size = new Vector3(2, 4, 6);
         var path = box.gameObject.AddComponent<AnimationCurvePathBehaviour>();
         path.boxToMap = box;
+        path.xCurve = AnimationCurve.Linear(0, 0.5f, 1, 1);
         path.yCurve = AnimationCurve.Linear(0, 0.5f, 1, 1);
         path.zCurve = AnimationCurve.Linear(0, 0.25f, 1, 1);
         var follower = new GameObject("follower").AddComponent<AnimationCurvePathFollowerBehaviour>();
@@ -84,7 +86,7 @@ public class JobHelperTests : GameTest {
         moving.SetActive(true);
         Vector3 first = mover.transform.position;
         Engine.Frame();
-        Assert.Equal(new Vector3(9, 0, -1.5f), follower.transform.position);
+        Assert.Equal(new Vector3(10, 0, -1.5f), follower.transform.position);
         Do("wait 0.6");
         Assert.NotEqual(first, mover.transform.position);
         Assert.All(new[] { first, mover.transform.position }, p => Assert.True(Mathf.Abs(p.x - 10) <= 1 && Mathf.Abs(p.y) <= 2 && Mathf.Abs(p.z) <= 3));
@@ -149,8 +151,14 @@ public class JobHelperTests : GameTest {
     public void Job24_PhysicsUtils() {
         var clay = new GameObject("clay");
         new GameObject("hitbox").transform.SetParent(clay.transform, false);
-        PhysicsUtils.recursivelySetLayer("clay", clay, PhysicsUtils.layerAnimal);
-        Assert.All(clay.GetComponentsInChildren<Transform>(), t => Assert.Equal(LayerMask.NameToLayer("Animal"), t.gameObject.layer));
+        foreach (var (set, layer) in new (System.Action<string, GameObject>, string)[] { (PhysicsUtils.recursivelySetLayerAnimal, "Animal"),
+                (PhysicsUtils.recursivelySetLayerPlayerOnTop, "Player On Top"), (PhysicsUtils.recursivelySetLayerPlayerOnTopAmmo, "Player On Top Ammo") }) {
+            // Each the first use of PhysicsUtils, as in a new process: its cached layers back to their start.
+            foreach (FieldInfo f in typeof(PhysicsUtils).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
+            set("clay", clay);
+            Assert.All(clay.GetComponentsInChildren<Transform>(), t => Assert.Equal(LayerMask.NameToLayer(layer), t.gameObject.layer));
+        }
         BoxCollider wall = new GameObject("wall").AddComponent<BoxCollider>(), target = new GameObject("target").AddComponent<BoxCollider>();
         wall.transform.position = new Vector3(0, 0, 5);
         target.transform.position = new Vector3(0, 0, 10);

@@ -345,6 +345,10 @@ public class RuleLibTests : GameTest {
         Assert.InRange(Time.realtimeSinceStartup, 0.5f, 0.54f);
         Engine.Run(1);
         Assert.Equal((1, 1), (a, b));
+        d.Plan(0, () => throw new InvalidOperationException("planned"));
+        d.Plan(0, () => b++);
+        Engine.Run(0.1f);
+        Assert.Equal(2, b); // a throwing action is dropped, and the ones after it still run
     }
 
     [Fact]

@@ -92,6 +92,8 @@ namespace Gameplay.Player {
 				if (percentage <= 0) {
 					enabled = false;
 				}
+			} else {
+				enabled = false;
 			}
 		}
 	}
@@ -102,7 +104,7 @@ namespace Gameplay.Player {
 
 		public void Initialize() {
 			// Rolls the camera by a fixed angle around its own forward axis.
-			currentRotation = baseRotation * Quaternion.AngleAxis(angle, baseRotation * Vector3.forward);
+			currentRotation = baseRotation * Quaternion.AngleAxis(angle, Vector3.forward);
 		}
 		
 		public override void Update(float time) {

@@ -139,8 +139,8 @@ namespace Gameplay.Player
                     !StateMachine.get.GetCurrentStateAs<GameplayStateBehaviour>().CheckIfCanShootOver(GameInput.get.position))
                     return;
 
-                // Aiming ray against the FakeWall layer. A null result means it missed, and the
-                // camera is not turned.
+                // Aiming ray against the FakeWall layer. A null result means it missed, and neither the
+                // camera nor the weapon is turned.
                 var weaponTest = ShootingController.WeaponRotationTest(transform.position, GameInput.get.position);
                 if(weaponTest != null) {
                     cameraModifiers.RotateTowardsHitPoint(weaponTest.fakeHitPoint);
@@ -149,7 +149,9 @@ namespace Gameplay.Player
                 if(GameInput.get.started && weaponController.currentWeaponBehaviour.TryToShoot()) {
                     cameraModifiers.ShotShake();
                     weaponController.weaponAnimator.ShootEffect();
-                    weaponController.weaponAnimator.RotateTowards(weaponTest.fakeHitPoint);
+                    if(weaponTest != null) {
+                        weaponController.weaponAnimator.RotateTowards(weaponTest.fakeHitPoint);
+                    }
                     // shotsFired counts every shot that used up ammo, hit or miss; score rises
                     // only on a fatal hit.
                     if(ShootingController.Shoot(transform.position, GameInput.get.position)) {
