@@ -23,14 +23,14 @@ public static class Easing
     };
 
     // convenience method
-    public static float ease(EasingType type, float m_current, float m_length)
+    public static float ease(EasingType type, float current, float length)
     {
         EaseFunction easeFunction;
         bool found = easeFunctions.TryGetValue(type, out easeFunction);
         if(found) 
-            return easeFunction(m_current, m_length);
+            return easeFunction(current, length);
         // An unmapped type returns length unchanged, as CONST does.
-        return m_length;
+        return length;
     }
 
     // functions should have absolute limits (no way to go beyond it), but can have extended limits (exceed @length at the end)

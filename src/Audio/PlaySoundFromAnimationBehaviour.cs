@@ -22,10 +22,10 @@ namespace Audio {
             CopyConfigAndPlayClip(clip);
         }
 
-        public void PlayWithClip(AudioClip ob) {
+        public void PlayWithClip(AudioClip clip) {
             // A null argument fails the type test, so nothing plays.
-            if(ob is AudioClip) {
-                CopyConfigAndPlayClip(ob as AudioClip);
+            if(clip is AudioClip) {
+                CopyConfigAndPlayClip(clip);
             }
         }
 

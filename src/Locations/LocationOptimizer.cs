@@ -106,7 +106,7 @@ namespace Locations
 			var zoneNo = zone(position);
 			// store combine instance per quad instead of per renderer
 			var combineKey = new KeyValuePair<Material, int>(material, zoneNo);
-			var receiveShadows = gameObject.GetComponent<Renderer>().shadowCastingMode;
+			var shadowCastingMode = gameObject.GetComponent<Renderer>().shadowCastingMode;
 			var tag = gameObject.tag;
 
 			CombineInfo combineInfo;
@@ -121,7 +121,7 @@ namespace Locations
 				combineInfo = new CombineInfo
 				{
 					instances = new List<CombineInstance>(),
-					shadowCastingMode = receiveShadows,
+					shadowCastingMode = shadowCastingMode,
 					tag = tag
 				};
 				combineInfo.instances.Capacity = m_combineCapacity;
@@ -134,9 +134,9 @@ namespace Locations
 				Debug.LogWarning("Different tags when trying to combine objects " + gameObject.name + ": '" + combineInfo.tag + "' != '" + tag + "'. This is not supported, all objects with the same material should have equal tags.");
 			}
 			
-			if (combineInfo.shadowCastingMode != receiveShadows)
+			if (combineInfo.shadowCastingMode != shadowCastingMode)
 			{
-				Debug.LogWarning("Different shadowCastingModes when trying to combine objects " + gameObject.name + ": '" + combineInfo.shadowCastingMode + "' != '" + receiveShadows + "'. This is not supported, all objects with the same material should have equal shadowCastingModes.");
+				Debug.LogWarning("Different shadowCastingModes when trying to combine objects " + gameObject.name + ": '" + combineInfo.shadowCastingMode + "' != '" + shadowCastingMode + "'. This is not supported, all objects with the same material should have equal shadowCastingModes.");
 			}
 			
 			combineInfo.gameObjects.Add(gameObject);
