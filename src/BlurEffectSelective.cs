@@ -8,8 +8,6 @@ using UnityEditor;
 [AddComponentMenu("Image Effects/Lets Hunt/Blur Selective")]
 public class BlurEffectSelective : MonoBehaviour
 {
-	static BlurEffectSelective(){}
-
 	public Shader blurShader = null;
 	public Shader selectiveShader = null;
 	private static Material m_blurMaterial = null;

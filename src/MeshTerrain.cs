@@ -34,8 +34,7 @@ public class MeshTerrain : MonoBehaviour {
 				renderer.sharedMaterial.GetTextureScale("_Splat3").x * this.transform.localScale.x,
 				renderer.sharedMaterial.GetTextureScale("_Splat3").y * this.transform.localScale.y));
 			
-			Color colorSunnyWithAlpha = this.colorSunny;
-			renderer.sharedMaterial.SetColor("_Color", colorSunnyWithAlpha);
+			renderer.sharedMaterial.SetColor("_Color", this.colorSunny);
 			
 			renderer.sharedMaterial.SetFloat("_AdditionalColorFactor", additionalColorFactor);
 		}

@@ -80,16 +80,16 @@ public static class TextureUtils
         if (contrast < 0)
         {
             if (input > 0.5f)
-                contrasted = (float)(0.5f + (1 - Mathf.Cos((float)((input - 0.5f) * System.Math.PI))) / 2f);
+                contrasted = 0.5f + (1 - Mathf.Cos((float)((input - 0.5f) * System.Math.PI))) / 2f;
             else
-                contrasted = (float)(0.5f - (1 - Mathf.Cos((float)((0.5f - input) * System.Math.PI))) / 2f);
+                contrasted = 0.5f - (1 - Mathf.Cos((float)((0.5f - input) * System.Math.PI))) / 2f;
         }
         else
         {
             if (input > 0.5f)
-                contrasted = (float)(0.5f + (Mathf.Cos((float)((input - 0.5f - 0.5f) * System.Math.PI))) / 2f);
+                contrasted = 0.5f + Mathf.Cos((float)((input - 0.5f - 0.5f) * System.Math.PI)) / 2f;
             else
-                contrasted = (float)(0.5f - (Mathf.Cos((float)((0.5f - input - 0.5f) * System.Math.PI))) / 2f);
+                contrasted = 0.5f - Mathf.Cos((float)((0.5f - input - 0.5f) * System.Math.PI)) / 2f;
         }
         return Mathf.Lerp(input, contrasted, Mathf.Abs(contrast));
     }

@@ -48,7 +48,7 @@ public static class Utils
     public static TKey AnyKey<TKey, TValue>(Dictionary<TKey, TValue> dictionary)
     {
         int randomIndex = UnityEngine.Random.Range(0, dictionary.Count) + 1;
-        var e = (IEnumerator<TKey>)dictionary.Keys.GetEnumerator();
+        var e = dictionary.Keys.GetEnumerator();
         for (int i = 0; i < randomIndex; i++)
             e.MoveNext();
         return e.Current;
@@ -59,7 +59,7 @@ public static class Utils
     /// </summary>
     public static TValue NthValue<TKey, TValue>(Dictionary<TKey, TValue> dictionary, int index)
     {
-        var e = (IEnumerator<TValue>)dictionary.Values.GetEnumerator();
+        var e = dictionary.Values.GetEnumerator();
         for (int i = 0; i <= index; i++)
             e.MoveNext();
         return e.Current;
@@ -77,7 +77,7 @@ public static class Utils
     public static T RandomItem<T>(List<T> list, out int index)
     {
         index = UnityEngine.Random.Range(0, list.Count) + 1;
-        var e = (IEnumerator<T>)list.GetEnumerator();
+        var e = list.GetEnumerator();
         for (int i = 0; i < index; i++)
             e.MoveNext();
         return e.Current;
@@ -88,7 +88,7 @@ public static class Utils
     /// </summary>
     public static T QueuePeekSecond<T>(Queue<T> queue)
     {
-        var e = (IEnumerator<T>)queue.GetEnumerator();
+        var e = queue.GetEnumerator();
         e.MoveNext();
         e.MoveNext();
         return e.Current;

@@ -1,4 +1,4 @@
-// One short test a job (../shared/JOBS.md, issue 7), jobs 1-21: the start's scene, its commands and frames.
+// One short test a job (../shared/JOBS.md), jobs 1-21: the start's scene, its commands and frames.
 using System;
 using System.IO;
 using System.Linq;

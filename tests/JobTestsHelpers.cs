@@ -1,4 +1,4 @@
-// One short test a job (../shared/JOBS.md, issue 7), jobs 22-24: small objects of their own, or the scene where it is natural.
+// One short test a job (../shared/JOBS.md), jobs 22-24: small objects of their own, or the scene where it is natural.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;

@@ -11,10 +11,6 @@ namespace Gameplay {
 
 		public static uint totalScore;
 
-		static SessionInfo() {
-			
-		}
-
 		public static void Clear() {
 			wave = 0;
 			claysOnWave = 0;

@@ -139,7 +139,7 @@ namespace Locations
 			// here we have the prefab no matter if the location was found in dictionary or has it's prefab loaded
 			
 			// instantiate prefab
-			GameObject locationGameObject = (GameObject)Instantiate(prefab);
+			GameObject locationGameObject = Instantiate(prefab);
 			
 			// assign location behaviour
 			currentLocationBehaviour = locationGameObject.GetComponent<LocationBehaviour>();

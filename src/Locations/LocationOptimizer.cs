@@ -49,8 +49,7 @@ namespace Locations
 
 			uint ignored = 0;
 			m_editMode = editMode;
-			int i;
-			for (i = 0; i < filters.Length; i++)
+			for (int i = 0; i < filters.Length; i++)
 			{
 				MeshFilter filter = filters[i];
 				var filterGameObject = filter.gameObject;

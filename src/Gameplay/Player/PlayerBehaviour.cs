@@ -58,7 +58,7 @@ namespace Gameplay.Player
             if(playerPositions != null && pos != currentPosition && pos >= 0 && pos < playerPositions.Length) {
                 currentPosition = pos;
 
-                transform.position = new Vector3(playerPositions[currentPosition].position.x, playerPositions[currentPosition].position.y, playerPositions[currentPosition].position.z);
+                transform.position = playerPositions[currentPosition].position;
                 transform.rotation = playerPositions[currentPosition].rotation;
 
                 cameraModifiers.SetBaseRotation(transform.rotation);
