@@ -123,7 +123,7 @@ namespace UnityEngine {
             Time.now += Time.delta;
             Call(Live(), null);
 
-            const float step = 0.02f;
+            float step = Time.fixedDeltaTime;
             fixedAccumulator += Time.delta;
             Time.inFixed = true;
             for (int n = 0; fixedAccumulator >= step; n++) {

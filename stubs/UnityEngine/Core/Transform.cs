@@ -42,8 +42,7 @@ namespace UnityEngine {
         public void SetParent(Transform parent, bool worldPositionStays) {
             Vector3 pos = position, scale = WorldScale();
             Quaternion rot = rotation;
-            m_Parent?.children.Remove(this);
-            m_Parent = null;
+            Detach();
             if (!(parent is null)) Link(parent);
             if (worldPositionStays) {
                 position = pos;
@@ -64,6 +63,15 @@ namespace UnityEngine {
         }
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
+
+        // The world box around the eight corners of a local box.
+        internal Bounds TransformBox(Vector3 center, Vector3 extents) {
+            var corners = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+                corners[i] = TransformPoint(center + Vector3.Scale(extents,
+                    new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+            return Mesh.Enclose(corners);
+        }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle) {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

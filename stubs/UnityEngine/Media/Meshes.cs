@@ -49,12 +49,7 @@ namespace UnityEngine {
                 var filter = GetComponent<MeshFilter>();
                 if (filter == null || filter.sharedMesh == null) return new Bounds(transform.position, Vector3.zero);
                 var local = filter.sharedMesh.bounds;
-                Vector3 c = local.center, e = local.extents;
-                var corners = new Vector3[8];
-                for (int i = 0; i < 8; i++)
-                    corners[i] = transform.TransformPoint(c + new Vector3((i & 1) == 0 ? -e.x : e.x,
-                        (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z));
-                return Mesh.Enclose(corners);
+                return transform.TransformBox(local.center, local.extents);
             }
         }
     }

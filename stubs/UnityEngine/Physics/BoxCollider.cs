@@ -6,13 +6,7 @@ namespace UnityEngine {
         public Vector3 center = Vector3.zero;
         public Vector3 size = new Vector3(1, 1, 1);
 
-        internal override Bounds WorldBounds() {
-            Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-            for (int i = 0; i < 8; i++)
-                b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size / 2,
-                    new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-            return b;
-        }
+        internal override Bounds WorldBounds() => transform.TransformBox(center, size / 2);
 
         // Slab test in the box's local space; the line maps affinely, so t stays the world distance.
         internal override bool Intersect(Vector3 origin, Vector3 dir, float maxDistance, out RaycastHit hit) {

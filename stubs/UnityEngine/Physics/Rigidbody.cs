@@ -20,7 +20,7 @@ namespace UnityEngine {
             transform.position = transform.position + m_Velocity * dt;
             float w = m_AngularVelocity.magnitude;
             if (w > 0)
-                transform.rotation = Quaternion.AngleAxis(w * dt * 57.29578f, m_AngularVelocity / w) * transform.rotation;
+                transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_AngularVelocity / w) * transform.rotation;
         }
     }
 }
